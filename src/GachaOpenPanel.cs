@@ -105,5 +105,6 @@ public class GachaOpenPanel : MonoBehaviour
 		}
 
 		GachaInfoPanel.Instance.Show();
+		SlimeGallery.Instance.ScrollToAlbumCard(elem);
 	}
 }

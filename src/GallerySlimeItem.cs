@@ -49,9 +49,9 @@ public class GallerySlimeItem : MonoBehaviour
 
         GameUtils.Enable(newPanel, e.IsNew);
 
-        // Listeners are added on every call and never removed, so reusing this item for a
-        // different element stacks handlers.
+        // The old listener is removed first, so reusing this item does not stack handlers.
         button = GetComponent<Button>();
+        button.onClick.RemoveAllListeners();
         // The delete action is taken only for user slimes placed three levels under a parent whose
         // name ends with "User".
         if (elem.isUser && transform.parent.parent.parent.name.EndsWith("User"))

@@ -131,7 +131,7 @@ SetLastWatchTime();
         for (int i = 0; i < createData.protoColors.Count; i++)
         {
             protocolorsnum = i;
-            if (createData.protos[i].IsLocked == true)
+            if (createData.protoColors[i].IsLocked == true)
             {
                 goods[1].transform.GetChild(0).GetComponent<Image>().color = createData.protoColors[i].color;
                 goodsReward[1].transform.GetChild(0).GetComponent<Image>().color = goods[1].transform.GetChild(0).GetComponent<Image>().color;
@@ -139,7 +139,7 @@ SetLastWatchTime();
             }
 
         }
-        if (createData.protoColors.Count == 0 || !createData.protos[protocolorsnum].IsLocked)
+        if (createData.protoColors.Count == 0 || !createData.protoColors[protocolorsnum].IsLocked)
         {
             goods[1].gameObject.SetActive(false);
             goodsReward[1].gameObject.SetActive(false);

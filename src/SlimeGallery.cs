@@ -198,6 +198,7 @@ public class SlimeGallery : MonoBehaviour {
 
     public void Hide() {
         SlimeSelectPanel.SetActive(false);
+        IsInAlbum = false;
     }
 
     public void CreateAlbum() {
@@ -640,6 +641,9 @@ public class SlimeGallery : MonoBehaviour {
     }
 
     public void OnAwardedVideoBuyClick(SlimeUIElement slime) {
+        AdManager.Instance.ShowIfAvailable(AdFlow.BuySlime, delegate () {
+            BuySlime(slime, 0);
+        }, null, null);
     }
 
     // ========================================================================================
@@ -681,10 +685,12 @@ public class SlimeGallery : MonoBehaviour {
     }
 
     public void ChangeGroup(Group g) {
+        ChangeGroup(g, true);
     }
 
     void ChangeGroup(Group g, bool changeContentScroller) {
         activeGroup = g;
+        IsInAlbum = g == Group.Album;
         if (changeContentScroller) {
             TabScroller.ChangeScreen((int)g);
         }
@@ -797,7 +803,16 @@ public class SlimeGallery : MonoBehaviour {
     }
 
     public void OnChangeCategory (string category) {
-        
+        GameObject header;
+        if (!categories.TryGetValue(category.ToLower(), out header)) {
+            return;
+        }
+        FastScroller fs = header.transform.parent.GetComponent<FastScroller>();
+        RectTransform cont = fs.GetComponent<RectTransform>();
+        Vector2 newPos = cont.anchoredPosition;
+        newPos.y = -fs.GetItemPosition(header).y;
+        StartCoroutine(slimer.MoveRectTransformToAnchoredPos(
+            cont, newPos, 0.4f, fs.transform.parent.GetComponent<ScrollRect>(), EaseFunc.SineEaseOut));
     }
 }
 
@@ -810,15 +825,8 @@ public class CardRowData {
 
     public void AddCard (CreateElement card) {
         cards.Add(card);
+        card.albumRow = this;
     }
 
 }
 
-/// <summary>
-/// One gallery row, filled with up to two slimes by CreateSlimeList.
-/// </summary>
-public class GallerySlimeRowData {
-
-	public List<SlimeUIElement> elements = new List<SlimeUIElement>();
-
-}

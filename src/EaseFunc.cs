@@ -1,0 +1,5 @@
+public enum EaseFunc
+{
+	SineEaseIn,
+	SineEaseOut
+}
