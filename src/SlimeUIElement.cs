@@ -132,6 +132,7 @@ public class SlimeUIElement
 		File.Delete(SlimeStorage.GetPersistentIconFname(name));
 		Slimer.AnalyticsEvent("DeleteSlime", new System.Collections.Generic.Dictionary<string, object> { { "slime", name } });
 		SlimeGallery.Instance.CreateSlimeList();
+		SlimeGallery.Instance.UpdateSlimeUIElements();
 	}
 
 	/// <summary>
