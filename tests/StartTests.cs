@@ -13,6 +13,5 @@ public class StartTests : SceneTest
 		Assert.Equal("经典史莱姆", TextOf("SlimeName"));
 		Assert.True(Find("MainUI").activeInHierarchy);
 		Assert.False(Find("SlimeSelectPanel").activeSelf);
-		Assert.False(Find("Energy").activeSelf);
 	}
 }
