@@ -149,7 +149,7 @@ public class GalleryTests : SceneTest
 		Assert.Equal(2, SlimeGallery.Instance.GetAvailablePremadeSlimeCount());
 		Assert.Equal(2800, SlimeGallery.Instance.GetTotalGalleryCost());
 		SlimeGallery.Instance.UnlockAllGallerySlimes();
-		Assert.Equal(5, SlimeGallery.Instance.GetAvailablePremadeSlimeCount());
+		Assert.Equal(4, SlimeGallery.Instance.GetAvailablePremadeSlimeCount());
 	}
 
 	[Fact]
