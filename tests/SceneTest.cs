@@ -21,11 +21,12 @@ public abstract class SceneTest : IDisposable
 		Program.RealTime = false;
 	}
 
-	protected void Start(string remoteConfig = null)
+	protected void Start(string remoteConfig = null, Action<GameObject> beforeLoad = null)
 	{
 		if (remoteConfig != null)
 			File.WriteAllText(Path.Combine(dir, "remote-config.txt"), remoteConfig);
 		GameScene.Build();
+		beforeLoad?.Invoke(Find("Slimer"));
 		Engine.LoadScene();
 		Engine.Frame(1f / 30);
 	}
