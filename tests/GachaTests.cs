@@ -83,7 +83,14 @@ public class GachaTests : SceneTest
 		gm.gachaCount = 0;
 		Assert.False(gm.IsFirstGachaBuyAvailable());
 		gm.boughtGachas = 0;
+		PlayerPrefs.SetInt("onboardState", 0);
+		Assert.False(gm.IsFirstGachaBuyAvailable());
+		Slimer.Instance.OnBoardComplete();
 		Economics.Instance.AddCredits(-1);
+		Assert.False(gm.IsFirstGachaBuyAvailable());
+		Economics.Instance.AddCredits(1);
+		Assert.True(gm.IsFirstGachaBuyAvailable());
+		CreateData.Instance.ZeroAllCosts();
 		Assert.False(gm.IsFirstGachaBuyAvailable());
 	}
 
@@ -117,8 +124,13 @@ public class GachaTests : SceneTest
 	[Fact]
 	public void OnboardingCoversPanelAndPointsAtEnvelope()
 	{
-		Start();
+		Start("StoreIsActive=1\nShowGetCoinsInGallery=1\n");
 		Run("click SlimeSelectionButton");
+		Assert.False(Find("GetCoinsBtn").activeSelf);
+		IAPManager.Instance.Ready = true;
+		GachaInfoPanel.Instance.Show();
+		IAPManager.Instance.Ready = false;
+		Assert.True(Find("GetCoinsBtn").activeSelf);
 		Assert.True(Find("GachaOnboardHide").activeSelf);
 		Assert.True(Find("Finger").activeSelf);
 		Assert.True(Find("GachaAvailablePanel").activeSelf);

@@ -80,15 +80,21 @@ public class GalleryTests : SceneTest
 		GalleryBar.Instance.SetHighlightPos(0.5f);
 		Assert.Equal(270f, Find("Highlight").GetComponent<RectTransform>().anchoredPosition.x);
 
-		ScrollRect premade = SlimeGallery.Instance.Tabs[SlimeGallery.Group.Premade].GetComponent<ScrollRect>();
-		premade.normalizedPosition = new Vector2(0, 0.2f);
-		Run("click Toggle-Premade");
-		Assert.Equal(0.2f, premade.normalizedPosition.y);
-		Run("click Toggle-User", "click Toggle-Premade", "wait 0.3");
-		Assert.Equal(0.2f, premade.normalizedPosition.y);
-		SlimeGallery.Instance.ScrollToEdge();
-		Run("wait 0.3");
-		Assert.Equal(1f, premade.normalizedPosition.y);
+	}
+
+	[Fact]
+	public void TappingCurrentTabScrollsToTop()
+	{
+		Start();
+		Run("click SlimeSelectionButton");
+		ScrollRect user = SlimeGallery.Instance.Tabs[SlimeGallery.Group.User].GetComponent<ScrollRect>();
+		ScrollRect quest = SlimeGallery.Instance.Tabs[SlimeGallery.Group.Quest].GetComponent<ScrollRect>();
+		user.normalizedPosition = quest.normalizedPosition = new Vector2(0, 0.2f);
+		Run("click Toggle-User");
+		Assert.NotEqual(1f, user.normalizedPosition.y);
+		Run("wait 0.3", "click Toggle-Quest", "wait 0.3");
+		Assert.Equal(1f, user.normalizedPosition.y);
+		Assert.Equal(0.2f, quest.normalizedPosition.y);
 	}
 
 	[Fact]
