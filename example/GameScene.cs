@@ -119,6 +119,7 @@ public static class GameScene
 		Localized("Text", openButton.transform, "Open");
 		Button claimButton = AddButton("ClaimButton", openPanel.transform);
 		Localized("Text", claimButton.transform, "Claim");
+		claimButton.gameObject.SetActive(false);
 		Make("Chest", openPanel.transform).AddComponent<Animator>();
 		Make("CardTransform", openPanel.transform).AddComponent<Animator>();
 		AddAlbumCard("PrizeCard1", openPanel.transform);
@@ -257,6 +258,8 @@ public static class GameScene
 		card.label = AddText("Label", go.transform, string.Empty);
 		card.lockedPanel = Make("Locked", go.transform);
 		card.newBadge = Make("New", go.transform);
+		card.lockedPanel.SetActive(false);
+		card.newBadge.SetActive(false);
 		return card;
 	}
 
