@@ -12,8 +12,6 @@ namespace UnityEngine
 
         public static int Min(int a, int b) => Math.Min(a, b);
 
-        public static float Max(float a, float b) => Math.Max(a, b);
-
         public static float Abs(float f) => Math.Abs(f);
 
         public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
@@ -78,8 +76,6 @@ namespace UnityEngine
             this.y = y;
             this.z = z;
         }
-
-        public static Vector3 zero => new Vector3(0, 0, 0);
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 

@@ -161,7 +161,7 @@ namespace UnityEngine
         public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
     }
 
-    public enum KeyCode { None, E, G, LeftControl }
+    public enum KeyCode { None, E, LeftControl }
 
     public static class Input
     {

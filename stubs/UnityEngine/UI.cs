@@ -31,8 +31,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => listeners.Add(call);
 
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-
         public void Invoke()
         {
             foreach (UnityAction call in listeners.ToList())
@@ -131,12 +129,5 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.Assertions
 {
-    public static class Assert
-    {
-        public static void IsTrue(bool condition)
-        {
-            if (!condition)
-                throw new Exception("Assertion failed");
-        }
-    }
+    public static class Assert { }
 }
