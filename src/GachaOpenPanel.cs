@@ -36,6 +36,7 @@ public class GachaOpenPanel : MonoBehaviour
 		this.source = source;
 		gameObject.SetActive(true);
 		OpenButton.SetActive(true);
+		ClaimButton.SetActive(false);
 	}
 
 	public void Open()
@@ -105,6 +106,7 @@ public class GachaOpenPanel : MonoBehaviour
 		}
 
 		GachaInfoPanel.Instance.Show();
+		SlimeGallery.Instance.UpdateSlimeUIElements();
 		SlimeGallery.Instance.ScrollToAlbumCard(elem);
 	}
 }

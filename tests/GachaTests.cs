@@ -31,10 +31,18 @@ public class GachaTests : SceneTest
 		RectTransform content = GameUtils.DeepChild<RectTransform>(SlimeGallery.Instance.Tabs[SlimeGallery.Group.Album], "SlimeGrid");
 		Assert.Equal(80f, content.anchoredPosition.y);
 		Assert.Equal(Economics.FormatCredit(Economics.Instance.Credits), TextOf("CreditText"));
+		AlbumCard shown = Array.Find(SlimeGallery.Instance.Tabs[SlimeGallery.Group.Album].GetComponentsInChildren<AlbumCard>(), c => c.Element == elem);
+		Assert.False(shown.lockedPanel.activeSelf);
+		Assert.True(shown.newBadge.activeSelf);
+
+		Run("click BuyGachaButton", "click OpenGachaButton");
+		Assert.False(Find("ClaimButton").activeSelf);
+		Run("click OpenButton");
+		Assert.True(Find("ClaimButton").activeSelf);
 
 		Restart();
 		Assert.False(elem.IsLocked);
-		Assert.Equal(1, GachaManager.Instance.openedGachas);
+		Assert.Equal(2, GachaManager.Instance.openedGachas);
 	}
 
 	[Fact]
