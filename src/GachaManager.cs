@@ -33,8 +33,8 @@ public class GachaManager : MonoBehaviour
 			// and are still stored.
 			if (value < 0) {
 				Debug.LogError("Gacha number Too Low:" + value);
-				value = 0;
 				Slimer.AnalyticsEvent("Error", new Dictionary<string, object>{{"type", "gachaCount"}, {"value", value.ToString()}});
+				value = 0;
 			} else if (value > 2) {
 				Debug.LogError("Gacha number exceeded:" + value);
 				Slimer.AnalyticsEvent("Error", new Dictionary<string, object>{{"type", "gachaCount"}, {"value", value.ToString()}});
@@ -62,6 +62,9 @@ public class GachaManager : MonoBehaviour
 	protected bool ready;
 
 	protected List<CoinPrize> coinPrizes;
+
+	// One generator for every prize, since generators made within the same clock tick repeat.
+	protected static System.Random coinsRandom = new System.Random();
 
 	public static GachaManager Instance { get { return instance; } }
 	public bool Ready { get { return ready; } }
@@ -315,7 +318,7 @@ public class GachaManager : MonoBehaviour
 	protected int RandomCoinsPrize()
 	{
 		// Returns 900 to 1100 inclusive, because the upper bound of Next is exclusive.
-		System.Random rnd = new System.Random();
+		System.Random rnd = coinsRandom;
 		int val = rnd.Next(900, 1101);
 		return val;
 	}

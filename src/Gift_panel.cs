@@ -72,8 +72,8 @@ public class Gift_panel : MonoBehaviour {
         instance = this;
 
 
-// Every start saves a fresh deadline, so the cooldown begins again at each launch.
-SetLastWatchTime();
+// Only the first start saves a deadline; later launches keep the saved one.
+if (!PlayerPrefs.HasKey(CollingDownTag)) SetLastWatchTime();
     }
 
     // Update is called once per frame
@@ -228,11 +228,10 @@ SetLastWatchTime();
 
     public string GetCoolingDownTime()
     {
-        // Only the Hours, Minutes and Seconds parts are used, so whole days are dropped: 1 day 2
-        // hours shows "02:00:00".
+        // Whole days are counted in the hours: 1 day 2 hours shows "26:00:00".
         TimeSpan durationTimeSpan = nextWatchDateTime - System.DateTime.Now;
         String formattedDuration = String.Format("{0:D2}:{1:D2}:{2:D2}",
-                     durationTimeSpan.Hours,
+                     (int)durationTimeSpan.TotalHours,
                      durationTimeSpan.Minutes,
                      durationTimeSpan.Seconds);
 

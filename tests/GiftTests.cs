@@ -49,12 +49,15 @@ public class GiftTests : SceneTest
 	}
 
 	[Fact]
-	public void CooldownRestartsAtLaunchAndShowsWithoutDays()
+	public void CooldownKeepsSavedDeadlineAcrossLaunches()
 	{
 		Start(null, s => Cooldown(s, Gift_panel.TimeType.Type_Day, 1));
 		Frames(3);
 		Assert.False(Find("GiftPanel").activeSelf);
 		Assert.Equal("23:59:59", Gift_panel.instance.GetCoolingDownTime());
+		PlayerPrefs.SetString("FreeCD", System.DateTime.Now.AddSeconds(-1).ToString());
+		Restart();
+		Assert.True(Find("GiftPanel").activeSelf);
 	}
 
 	[Fact]
