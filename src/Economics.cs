@@ -171,8 +171,8 @@ public class Economics : MonoBehaviour
 
 		// The combined create and gallery cost is written only when it changes, which avoids a
 		// redundant Save.
-		int storedTC = PlayerPrefs.GetInt("totalCost", 0);
-		if (storedTC != totalCost)
+		int storedTotalCost = PlayerPrefs.GetInt("totalCost", 0);
+		if (storedTotalCost != totalCost)
 		{
 			PlayerPrefs.SetInt("totalCost", totalCost);
 			PlayerPrefs.Save();

@@ -17,7 +17,7 @@ public class GachaInfoPanel : MonoBehaviour
 
 	protected GameObject GachaAvailablePanel;
 	protected Image GachaOnboardHide;
-	private Image EnvelopleIconImage;
+	private Image EnvelopeIconImage;
     public DOTweenAnimation doTween;
 
     private float onBoardHideAlpha = 1f;
@@ -149,7 +149,7 @@ public class GachaInfoPanel : MonoBehaviour
 		onBoardHideAlpha = GachaOnboardHide.color.a;
 		PlusBadge = GameUtils.DeepChild(gameObject, "PlusBadge");
 		GetNowText = GameUtils.DeepChild(gameObject, "GetNowText");
-	    EnvelopleIconImage =  GameUtils.DeepChild<Image>(gameObject, "EnvelopeIcon");
+	    EnvelopeIconImage =  GameUtils.DeepChild<Image>(gameObject, "EnvelopeIcon");
 	    doTween = GameUtils.DeepChild<DOTweenAnimation>(gameObject, "gachaButton");
 	    // Both panels start off until GachaCount is first assigned.
 	    GachaUnavailablePanel.SetActive(false);
@@ -159,6 +159,6 @@ public class GachaInfoPanel : MonoBehaviour
 	}
 
     public Image GetEnvelopeIcon() {
-        return EnvelopleIconImage;
+        return EnvelopeIconImage;
     }
 }

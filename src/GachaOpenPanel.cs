@@ -99,10 +99,10 @@ public class GachaOpenPanel : MonoBehaviour
 
 		// The sum of both card values is used for the coin fly-in only, since the credits were
 		// already added when the envelope was opened.
-		int frozen = PrizeCard1.Coins + PrizeCard2.Coins;
-		if (frozen > 0)
+		int prizeCoins = PrizeCard1.Coins + PrizeCard2.Coins;
+		if (prizeCoins > 0)
 		{
-			CoinCollector.Instance.Fly(ClaimButton, frozen);
+			CoinCollector.Instance.Fly(ClaimButton, prizeCoins);
 		}
 
 		GachaInfoPanel.Instance.Show();

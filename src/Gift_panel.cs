@@ -28,7 +28,7 @@ public class Gift_panel : MonoBehaviour {
 
     public int CollingDownTime = 24;
 
-    int CDSecends = 10;
+    int CDSeconds = 10;
 
     DateTime nextWatchDateTime;
 
@@ -54,20 +54,20 @@ public class Gift_panel : MonoBehaviour {
         switch (_timeType)
         {
             case TimeType.Type_Day:
-                CDSecends = CollingDownTime * 60 * 60 * 24;
+                CDSeconds = CollingDownTime * 60 * 60 * 24;
                 break;
             case TimeType.Type_Hour:
-                CDSecends = CollingDownTime * 60 * 60;
+                CDSeconds = CollingDownTime * 60 * 60;
                 break;
             case TimeType.Type_Minute:
-                CDSecends = CollingDownTime * 60;
+                CDSeconds = CollingDownTime * 60;
                 break;
             default:
-                CDSecends = CollingDownTime;
+                CDSeconds = CollingDownTime;
                 break;
         }
 
-        // CDSecends must be set before SetLastWatchTime below, or the default of 10 seconds would
+        // CDSeconds must be set before SetLastWatchTime below, or the default of 10 seconds would
         // be used.
         instance = this;
 
@@ -209,7 +209,7 @@ if (!PlayerPrefs.HasKey(CollingDownTag)) SetLastWatchTime();
     public void SetLastWatchTime()
     {
       
-        nextWatchDateTime = System.DateTime.Now.AddSeconds(CDSecends);
+        nextWatchDateTime = System.DateTime.Now.AddSeconds(CDSeconds);
         // Saved with ToString and read back with DateTime.Parse in Start, both using the current
         // culture.
         PlayerPrefs.SetString(CollingDownTag, nextWatchDateTime.ToString());

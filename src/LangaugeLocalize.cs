@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class LangaugeLocalize : MonoBehaviour
 {
-    string WY_key;
+    string localizeKey;
     private void Awake()
     {
     }
@@ -12,9 +12,9 @@ public class LangaugeLocalize : MonoBehaviour
     {
         // The label's starting text is both the lookup key and the fallback when no translation is
         // found.
-        string relusttext = transform.GetComponent<Text>().text;
-         WY_key = gameObject.GetComponent<Text>().text;
-        string localized = LocalizationText.GetLocalizeTextByKey(WY_key, relusttext);
+        string fallbackText = transform.GetComponent<Text>().text;
+         localizeKey = gameObject.GetComponent<Text>().text;
+        string localized = LocalizationText.GetLocalizeTextByKey(localizeKey, fallbackText);
         transform.GetComponent<Text>().text = localized;
     }
 

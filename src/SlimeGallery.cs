@@ -94,7 +94,7 @@ public class SlimeGallery : MonoBehaviour {
 
         TabScroller = GameUtils.DeepChild<HorizontalScrollSnap>(SlimeSelectPanel, "TabScroller");
         Tabs = new Dictionary<Group, Transform>();
-		Transform temp = GameUtils.DeepChild(SlimeSelectPanel, "GridContainer").transform;
+		Transform gridTemplate = GameUtils.DeepChild(SlimeSelectPanel, "GridContainer").transform;
         foreach (Group group in Enum.GetValues(typeof(Group))) {
             List<Group> childGroups = new List<Group>() {
                 Group.Main, Group.Factory, Group.Exhibition, Group.Store
@@ -104,7 +104,7 @@ public class SlimeGallery : MonoBehaviour {
             } else {
                 // Groups without a scene tab get a copy of GridContainer. The template is
                 // destroyed only after this loop, so every copy must be made before that.
-                Tabs[group] = Instantiate<Transform>(temp, temp.parent);
+                Tabs[group] = Instantiate<Transform>(gridTemplate, gridTemplate.parent);
                 Tabs[group].name = "Tab." + group.ToString();
             }
         }
@@ -115,8 +115,8 @@ public class SlimeGallery : MonoBehaviour {
         // Destroy is deferred to the end of the frame, so the template is detached first. That
         // takes it out of the hierarchy at once, and later child searches under the panel can't
         // find it.
-        temp.SetParent(null);
-        GameUtils.SafeDestroy(temp.gameObject);
+        gridTemplate.SetParent(null);
+        GameUtils.SafeDestroy(gridTemplate.gameObject);
     }
 
     void Start() {
@@ -213,7 +213,7 @@ public class SlimeGallery : MonoBehaviour {
     }
 
     /// <summary>
-    /// Every element must be a CreateElement, or git is null and reading its name throws. Entries
+    /// Every element must be a CreateElement, or card is null and reading its name throws. Entries
     /// named "None" are left out of the album.
     /// </summary>
     protected void AddAlbumCategory<T>(FastScroller fs, string text, List<T> elements) {
@@ -222,8 +222,8 @@ public class SlimeGallery : MonoBehaviour {
         CardRowData row = null;
         int n = 0;
         foreach (T elem in elements) {
-            CreateElement git = elem as CreateElement;
-            if (git.name == "None") {
+            CreateElement card = elem as CreateElement;
+            if (card.name == "None") {
                 continue;
             }
             // Three cards per row, counted only over cards that are kept, so skipped "None"
@@ -233,8 +233,8 @@ public class SlimeGallery : MonoBehaviour {
                 fs.AddDynamicItem(row);
             }
             n++;
-            row.AddCard(git);
-            cards.Add(git);
+            row.AddCard(card);
+            cards.Add(card);
         }
     }
 
@@ -291,7 +291,7 @@ public class SlimeGallery : MonoBehaviour {
         }
 
         List<string> names = new List<string>(60);
-        List<string> csvNamesAdditional = new List<string>(60);
+        List<string> giftNames = new List<string>(60);
         List<string> cachedNames = new List<string>(60);
         List<string> internalNames = new List<string>(60);
 
@@ -322,7 +322,7 @@ public class SlimeGallery : MonoBehaviour {
             }
 
             if (!useCachedContent) {
-                csvNamesAdditional.Add (nn); // will show in gift category
+                giftNames.Add (nn); // will show in gift category
             } else if (includeInGameplayAlbumAndStore) {
                 cachedNames.Add(nn);
             } else {
@@ -334,9 +334,9 @@ public class SlimeGallery : MonoBehaviour {
         cachedNames.Reverse();
 
         // add friends gifts
-        if (csvNamesAdditional.Count > 0) {
+        if (giftNames.Count > 0) {
             names.Add("!Gifts from Friends;categoryGiftIcon");
-            names.AddRange(csvNamesAdditional);
+            names.AddRange(giftNames);
         }
 
         // add cached slimes
