@@ -132,7 +132,7 @@ public class Economics : MonoBehaviour
         IsGallerySlimePurchasable = false;
         // Any mode at or below Legacy becomes Legacy, so the Inactive branch below can never be
         // reached from here.
-        if (((int)EconomicsMode) <= (int)Mode.Legacy)
+        if (EconomicsMode <= Mode.Legacy)
         {
             economicsMode = Mode.Legacy; // never activate older installs
             // hide info panel

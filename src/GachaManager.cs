@@ -318,9 +318,7 @@ public class GachaManager : MonoBehaviour
 	protected int RandomCoinsPrize()
 	{
 		// Returns 900 to 1100 inclusive, because the upper bound of Next is exclusive.
-		System.Random rnd = coinsRandom;
-		int val = rnd.Next(900, 1101);
-		return val;
+		return coinsRandom.Next(900, 1101);
 	}
 
 	public void FromNotification()

@@ -75,7 +75,6 @@ public class GallerySlimeItem : MonoBehaviour
         }
     }
 
-    private static UnityEngine.Events.UnityAction hv;
     public void OnSelect()
     {
         elem.OnSelect();

@@ -230,11 +230,9 @@ if (!PlayerPrefs.HasKey(CollingDownTag)) SetLastWatchTime();
     {
         // Whole days are counted in the hours: 1 day 2 hours shows "26:00:00".
         TimeSpan durationTimeSpan = nextWatchDateTime - System.DateTime.Now;
-        String formattedDuration = String.Format("{0:D2}:{1:D2}:{2:D2}",
+        return String.Format("{0:D2}:{1:D2}:{2:D2}",
                      (int)durationTimeSpan.TotalHours,
                      durationTimeSpan.Minutes,
                      durationTimeSpan.Seconds);
-
-        return formattedDuration;
     }
 }

@@ -267,7 +267,7 @@ public class SlimeGallery : MonoBehaviour {
         newPos.y = -desiredY;
         // The duration grows with distance relative to content height and is clamped to 0.4–0.6 s.
         // For example, 500 units on 1000-high content gives 0.3, which is raised to 0.4.
-        Single easeDuration = Mathf.Clamp(
+        float easeDuration = Mathf.Clamp(
             Vector2.Distance(cont.anchoredPosition, newPos) 
                 / cont.rect.height * 0.6f, 
             0.4f, 0.6f
@@ -444,9 +444,8 @@ public class SlimeGallery : MonoBehaviour {
             int cost = economics.IsCurrencyActive && csvTokens.Length >= 2 ? int.Parse (csvTokens [1].Trim ()) : 0;
             // The third field, when present, holds the prerequisites as raw text.
             string prereqs = csvTokens.Length <= 2 ? string.Empty : csvTokens [2];
-			bool fileExists = File.Exists (SlimeStorage.GetPersistentFname (slimeAssetName));
 			// A slime counts as awarded when its file already exists in persistent storage.
-			bool awarded = fileExists;
+			bool awarded = File.Exists (SlimeStorage.GetPersistentFname (slimeAssetName));
             SlimeUIElement elem = new SlimeUIElement (slimeAssetName, cost, nLabel, prereqs, awarded);
             
             if (showInGallery) {
@@ -619,12 +618,11 @@ public class SlimeGallery : MonoBehaviour {
         SlimeAvailablePanel.SetActive(false);
         SlimeLockedPanel.SetActive(false);
         
-        string eventName = "BuySlime";
         Dictionary<string, object> dict = new Dictionary<string, object>();
         dict.Add("slime", slime.name);
         dict.Add("cost", slime.Cost);
         dict.Add("credits", economics.Credits);
-        Slimer.AnalyticsEvent(eventName, dict);
+        Slimer.AnalyticsEvent("BuySlime", dict);
     }
 
     public SlimeUIElement SlimeNameToElement(string slimename) {
@@ -666,10 +664,9 @@ public class SlimeGallery : MonoBehaviour {
         ChangeGroup(group);
 
         // EVENTS
-        string eventName = "GalleryTab";
         Dictionary<string, object> dict = new Dictionary<string, object>();
         dict.Add("group", group.ToString());
-        Slimer.AnalyticsEvent(eventName, dict);
+        Slimer.AnalyticsEvent("GalleryTab", dict);
     }
 
     public void OnTabScrollChange(Vector2 v) {
