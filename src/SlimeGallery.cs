@@ -304,7 +304,7 @@ public class SlimeGallery : MonoBehaviour {
         foreach (string n in localSlimeNames) {
             string nn = Path.GetFileNameWithoutExtension(n);
 
-            // Read the UUID from then end of the filename as a 32-char hex string, followed by an optional ":TAG"
+            // Read the UUID from the end of the filename as a 32-char hex string, followed by an optional ":TAG"
             byte[] uuid;
             string tag;
             bool useCachedContent;
